@@ -110,7 +110,7 @@ public static class GameScene
         return new Material { name = name, mainTexture = new Texture2D(1, 1) { name = name } };
     }
 
-    private static Material AtmosphereMaterial(string name)
+    public static Material AtmosphereMaterial(string name)
     {
         var material = new Material { name = name };
         var values = new Dictionary<string, float>
