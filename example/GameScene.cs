@@ -25,7 +25,7 @@ public static class GameScene
         flares.lightSourcePosition = SunPosition;
         for (int i = 0; i < 12; ++i) flares.materials.Add(TexturedMaterial("Flare" + i));
         mainCamera.AddComponent<ScreenSaverBehavior>().findOutMoreURL = FindOutMoreURL;
-        SkyboxBackground background = mainCamera.AddComponent<SkyboxBackground>();
+        mainCamera.AddComponent<SkyboxBackground>();
 
         GameObject fps = Create("FPS", null, Vector3.zero);
         fps.AddComponent<GUIText>();
@@ -46,17 +46,8 @@ public static class GameScene
 
         AddClips(Create("SunLight", null, SunPosition, "SunLight"));
 
-        Material fromSpace = AtmosphereMaterial("AtmosphereFromSpace");
-        Material fromWithin = AtmosphereMaterial("AtmosphereFromWithin");
-        GameObject atmosphere = Create("Atmosphere", null, Vector3.zero);
-        atmosphere.AddComponent<Renderer>().sharedMaterial = fromSpace;
-        MaterialChooser chooser = atmosphere.AddComponent<MaterialChooser>();
-        chooser.atmosphereFromSpace = fromSpace;
-        chooser.atmosphereFromWithin = fromWithin;
-        atmosphere.AddComponent<OpticalDepthCalculator>();
-        AtmosphereMaterialSynchronizer peers = atmosphere.AddComponent<AtmosphereMaterialSynchronizer>();
-        peers.atmosphereFromSpace = fromSpace;
-        peers.atmosphereFromWithin = fromWithin;
+        AddAtmosphere(Create("Atmosphere", null, Vector3.zero),
+                      AtmosphereMaterial("AtmosphereFromSpace"), AtmosphereMaterial("AtmosphereFromWithin"));
 
         GameObject clouds = Create("Clouds", null, Vector3.zero);
         clouds.AddComponent<CloudMaterialPropSynchronizer>();
@@ -66,12 +57,10 @@ public static class GameScene
             WithRenderer(Create("SH" + i, clouds, Vector3.zero));
         }
 
-        var skyboxTexture = new RenderTexture(Screen.width, Screen.height, 24) { name = "SkyboxTexture" };
         GameObject skybox = Create("Skybox Camera", null, mainCamera.transform.position);
-        skybox.AddComponent<Camera>().targetTexture = skyboxTexture;
+        skybox.AddComponent<Camera>();
         skybox.AddComponent<DynamicRTTarget>();
         skybox.AddComponent<SkyboxSynchronizer>().myCamera = mainCamera.GetComponent<Camera>();
-        background.skyboxBackground = skyboxTexture;
 
         Create("Sun", null, SunPosition).AddComponent<CameraFacingBillboard>();
 
@@ -82,6 +71,19 @@ public static class GameScene
         SynchMaterialProps starProps = stars.AddComponent<SynchMaterialProps>();
         starProps._children.Add(WithRenderer(Create("StarsNorth", stars, Vector3.zero)));
         starProps._children.Add(WithRenderer(Create("StarsSouth", stars, Vector3.zero)));
+    }
+
+    /// <summary>The atmosphere's renderer and scripts, seen from space first.</summary>
+    public static void AddAtmosphere(GameObject atmosphere, Material fromSpace, Material fromWithin)
+    {
+        atmosphere.AddComponent<Renderer>().sharedMaterial = fromSpace;
+        MaterialChooser chooser = atmosphere.AddComponent<MaterialChooser>();
+        chooser.atmosphereFromSpace = fromSpace;
+        chooser.atmosphereFromWithin = fromWithin;
+        atmosphere.AddComponent<OpticalDepthCalculator>();
+        AtmosphereMaterialSynchronizer peers = atmosphere.AddComponent<AtmosphereMaterialSynchronizer>();
+        peers.atmosphereFromSpace = fromSpace;
+        peers.atmosphereFromWithin = fromWithin;
     }
 
     private static GameObject Create(string name, GameObject parent, Vector3 position, string tag = null)

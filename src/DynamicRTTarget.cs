@@ -52,6 +52,10 @@ public class DynamicRTTarget : MonoBehaviour
 
         camera.targetTexture = rtTex;
 
+        // Hands the new texture on to the background that shows it.
+        foreach ( SkyboxBackground background in FindObjectsOfType( typeof( SkyboxBackground ) ) )
+            background.skyboxBackground = rtTex;
+
     }
 
 }

@@ -14,17 +14,7 @@ public class AtmosphereTests : EngineTest
     public AtmosphereTests()
     {
         _camera = Scene("Main Camera", go => go.AddComponent<Camera>(), "MainCamera");
-        _atmosphere = Scene("Atmosphere", go =>
-        {
-            go.AddComponent<Renderer>().sharedMaterial = _fromSpace;
-            MaterialChooser chooser = go.AddComponent<MaterialChooser>();
-            chooser.atmosphereFromSpace = _fromSpace;
-            chooser.atmosphereFromWithin = _fromWithin;
-            go.AddComponent<OpticalDepthCalculator>();
-            AtmosphereMaterialSynchronizer peers = go.AddComponent<AtmosphereMaterialSynchronizer>();
-            peers.atmosphereFromSpace = _fromSpace;
-            peers.atmosphereFromWithin = _fromWithin;
-        });
+        _atmosphere = Scene("Atmosphere", go => GameScene.AddAtmosphere(go, _fromSpace, _fromWithin));
     }
 
     private Material Used { get { return _atmosphere.renderer.sharedMaterial; } }

@@ -149,17 +149,19 @@ public class SynchronizerTests : EngineTest
     public void SkyboxFollowsTheCameraIntoAScreenSizedTextureThatIsShown()
     {
         Screen.SetResolution(800, 600, true);
-        GameObject main = Scene("Main Camera", go => go.AddComponent<Camera>(), "MainCamera");
         var old = new RenderTexture(16, 16, 24);
         old.Create();
-        GameObject skybox = Scene("Skybox", go =>
+        GameObject main = null, skybox = null;
+        Player.LoadScene(() =>
         {
-            go.AddComponent<Camera>().targetTexture = old;
-            go.AddComponent<DynamicRTTarget>();
-            go.AddComponent<SkyboxSynchronizer>().myCamera = main.GetComponent<Camera>();
+            main = new GameObject("Main Camera") { tag = "MainCamera" };
+            main.AddComponent<SkyboxBackground>();
+            skybox = new GameObject("Skybox");
+            skybox.AddComponent<Camera>().targetTexture = old;
+            skybox.AddComponent<DynamicRTTarget>();
+            skybox.AddComponent<SkyboxSynchronizer>().myCamera = main.AddComponent<Camera>();
         });
         RenderTexture target = skybox.GetComponent<Camera>().targetTexture;
-        main.AddComponent<SkyboxBackground>().skyboxBackground = target;
         main.transform.position = new Vector3(3f, 4f, 5f);
         main.transform.rotation = Quaternion.LookRotation(Vector3.up, Vector3.forward);
 
