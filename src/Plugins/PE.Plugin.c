@@ -23,15 +23,14 @@ void UpdateOpticalDepthTexture(float *bits, int width, int height, int numSample
 {
     const float blocked = 1.0e6f;
     float thickness = outerRadius - innerRadius;
-    int samples = numSampleSpheresAlongTheRay > 0 ? numSampleSpheresAlongTheRay : 1;
 
     for (int y = 0; y < height; ++y)
     {
-        float h = innerRadius + (height > 1 ? (float)y / (height - 1) : 0.0f) * thickness;
+        float h = innerRadius + (float)y / (height - 1) * thickness;
 
         for (int x = 0; x < width; ++x)
         {
-            float cosAngle = 1.0f - 2.0f * (width > 1 ? (float)x / (width - 1) : 0.0f);
+            float cosAngle = 1.0f - 2.0f * (float)x / (width - 1);
             float *texel = bits + 4 * (y * width + x);
             float b = h * cosAngle;
             float depth;
@@ -43,9 +42,9 @@ void UpdateOpticalDepthTexture(float *bits, int width, int height, int numSample
             }
             else
             {
-                float step = exitDistance(h, cosAngle, outerRadius) / samples;
+                float step = exitDistance(h, cosAngle, outerRadius) / numSampleSpheresAlongTheRay;
                 depth = 0.0f;
-                for (int i = 0; i < samples; ++i)
+                for (int i = 0; i < numSampleSpheresAlongTheRay; ++i)
                 {
                     float t = (i + 0.5f) * step;
                     float sh = sqrtf(h * h + 2.0f * t * b + t * t);

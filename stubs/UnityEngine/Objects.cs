@@ -196,7 +196,7 @@ namespace UnityEngine
         }
 
         /// <summary>World to camera space, the camera looking down -z.</summary>
-        public Matrix4x4 worldToCameraMatrix
+        internal Matrix4x4 worldToCameraMatrix
         {
             get
             {

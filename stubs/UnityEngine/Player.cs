@@ -31,11 +31,7 @@ namespace UnityEngine
         /// <summary>Replaces the scene with the one that build makes; Awake runs once the whole scene exists.</summary>
         public static void LoadScene(Action build)
         {
-            foreach (GameObject go in scene)
-            {
-                Object.all.Remove(go);
-                foreach (Component c in go.components) Object.all.Remove(c);
-            }
+            Object.all.RemoveAll(o => o is GameObject || o is Component);
             scene.Clear();
             _awoken.Clear();
             _started.Clear();
