@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -11,18 +12,19 @@ namespace UnityEngine
 
     public class Object
     {
-        internal static readonly List<Object> all = new List<Object>();
+        /// <summary>Every object not yet collected, for FindObjectsOfType.</summary>
+        internal static readonly ConditionalWeakTable<Object, object> all = new ConditionalWeakTable<Object, object>();
 
         public string name { get; set; }
         public HideFlags hideFlags { get; set; }
 
-        public Object() { all.Add(this); }
+        public Object() { all.Add(this, null); }
 
         public static implicit operator bool(Object o) { return o != null; }
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            Object[] found = all.Where(type.IsInstanceOfType).ToArray();
+            Object[] found = all.Select(entry => entry.Key).Where(type.IsInstanceOfType).ToArray();
             Array typed = Array.CreateInstance(type, found.Length);
             Array.Copy(found, typed, found.Length);
             return (Object[])typed;

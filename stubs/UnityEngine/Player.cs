@@ -31,7 +31,8 @@ namespace UnityEngine
         /// <summary>Replaces the scene with the one that build makes; Awake runs once the whole scene exists.</summary>
         public static void LoadScene(Action build)
         {
-            Object.all.RemoveAll(o => o is GameObject || o is Component);
+            foreach (Object o in scene.SelectMany(g => g.components.Prepend<Object>(g.transform).Prepend(g)))
+                Object.all.Remove(o);
             scene.Clear();
             _awoken.Clear();
             _started.Clear();
@@ -100,7 +101,6 @@ namespace UnityEngine
                 var source = new RenderTexture(Screen.width, Screen.height, 24);
                 foreach (Behaviour b in own)
                     if (b.enabled) Call(b, "OnRenderImage", source, cam.targetTexture);
-                Object.all.Remove(source);
             }
 
             if (_levelToLoad != null)
