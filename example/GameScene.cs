@@ -86,7 +86,7 @@ public static class GameScene
         peers.atmosphereFromWithin = fromWithin;
     }
 
-    private static GameObject Create(string name, GameObject parent, Vector3 position, string tag = null)
+    public static GameObject Create(string name, GameObject parent, Vector3 position, string tag = null)
     {
         var go = new GameObject(name) { tag = tag };
         go.transform.position = position;
@@ -101,7 +101,8 @@ public static class GameScene
             animation.AddClip(new AnimationClip { name = ClipNames[i], length = ClipLengths[i] }, ClipNames[i]);
     }
 
-    private static GameObject WithRenderer(GameObject go)
+    /// <summary>Gives the object a renderer with a material of its own name and a blank texture.</summary>
+    public static GameObject WithRenderer(GameObject go)
     {
         go.AddComponent<Renderer>().sharedMaterial = TexturedMaterial(go.name);
         return go;

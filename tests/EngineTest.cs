@@ -31,10 +31,7 @@ public abstract class EngineTest
 
     protected static GameObject WithMaterial(string name, GameObject parent = null)
     {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.parent = parent.transform;
-        go.AddComponent<Renderer>().sharedMaterial = new Material { name = name, mainTexture = new Texture2D(1, 1) };
-        return go;
+        return GameScene.WithRenderer(GameScene.Create(name, parent, Vector3.zero));
     }
 
     /// <summary>What the action writes to the console.</summary>
