@@ -16,6 +16,11 @@ public class AnisotropySelector : MonoBehaviour
             {
                 foreach (var material in rd.materials)
                 {
+                    if (material.mainTexture == null)
+                    {
+                        continue;
+                    }
+
                     switch (Shader.globalMaximumLOD)
                     {
                         case 100:

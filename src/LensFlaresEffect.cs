@@ -89,8 +89,6 @@ public class LensFlaresEffect  : MonoBehaviour
 
     			if ( mat != null )
     			{
-    				mat.SetPass( 0 );
-
     				//this should be the screen attenuation factor multiplied into the main camera 
     				mat.SetFloat( "transparencyFactor", camera.transform.position.magnitude > 10.0f ?  
                                                     	 Mathf.Min( e * mo, 1.0f ) : 1.0f );
@@ -101,6 +99,9 @@ public class LensFlaresEffect  : MonoBehaviour
     					mat.SetVector( "sunVector", sunVector );
     				else if ( i == 11 )
     					mat.SetVector( "sunVector", -sunVector );
+
+    				// The pass takes the values set above, so it is set after them.
+    				mat.SetPass( 0 );
 
     				// Each flare lies on the line through the screen centre toward the sun;
     				// parameters and scale are indexed by material position, so they need at least

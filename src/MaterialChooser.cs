@@ -77,14 +77,14 @@ public class MaterialChooser : MonoBehaviour
         }
 
         Vector3 camPos = Camera.main.transform.position;
-        float cameraHeight = camPos.magnitude;
+        float cameraHeight = (camPos - transform.position).magnitude;
         if (Application.isEditor)
         {
             renderer.sharedMaterial.SetFloat("fCameraHeight2", cameraHeight * cameraHeight);
         }
         else
         {
-            renderer.material.SetFloat("fCameraHeight2", cameraHeight * cameraHeight);
+            renderer.sharedMaterial.SetFloat("fCameraHeight2", cameraHeight * cameraHeight);
         }
 
         float innerRadius = renderer.sharedMaterial.GetFloat("fInnerRadius");

@@ -24,7 +24,7 @@ public class OpticalDepthCalculator : MonoBehaviour
 	Color[] _pixels;
 	/// <summary>
 	/// Pinned so the native plugin can write straight into the managed pixel array; the handle
-	/// stays valid until OnDisable frees it.
+	/// stays valid until OnDestroy frees it.
 	/// </summary>
 	GCHandle _pixelsHandle;
 	
@@ -68,7 +68,7 @@ public class OpticalDepthCalculator : MonoBehaviour
 
 
     
-	void OnDisable()
+	void OnDestroy()
 	{
 		_pixelsHandle.Free();
 	}

@@ -84,7 +84,7 @@ public class StartUp : MonoBehaviour
                     {
                         if ( !Int32.TryParse( resn[ 0 ], out options.horzRes ) )                 
                             { Debug.LogWarning( "failed to determine horizontal resolution component; defaulting to Screen.width;" ); options.horzRes = Screen.width; }
-                        if ( !Int32.TryParse( resn[ 1 ], out options.vertRes ) )
+                        if ( resn.Length < 2 || !Int32.TryParse( resn[ 1 ], out options.vertRes ) )
                             { Debug.LogWarning( "failed to determine vertical resolution component; defaulting to Screen.height;" ); options.vertRes = Screen.height; }
                     }
                     break;
@@ -143,7 +143,7 @@ public class StartUp : MonoBehaviour
 
                 case "/m":
 
-                    if(!Int32.TryParse(results[1],out options.movieIndex)) { Debug.LogWarning( "failed to determine movie index; selecting randomly;" ); }
+                    if(!Int32.TryParse(results[1],out options.movieIndex)) { options.movieIndex = -1; Debug.LogWarning( "failed to determine movie index; selecting randomly;" ); }
                     break;
 
                 case "/j":

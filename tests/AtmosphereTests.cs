@@ -24,7 +24,7 @@ public class AtmosphereTests : EngineTest
     {
         _camera.transform.position = new Vector3(0f, 0f, -30f);
         Frames(1);
-        Assert.Equal("AtmosphereFromSpace (Instance)", Used.name);
+        Assert.Same(_fromSpace, Used);
         Assert.Equal(900f, Used.GetFloat("fCameraHeight2"), 3);
         Assert.Equal(6.374f * 6.374f, Used.GetFloat("fInnerRadius2"), 4);
         Assert.Equal(6.8f * 6.8f, Used.GetFloat("fOuterRadius2"), 4);
@@ -38,7 +38,7 @@ public class AtmosphereTests : EngineTest
 
         _camera.transform.position = new Vector3(0f, 6.5f, 0f);
         Frames(1);
-        Assert.Equal("AtmosphereFromWithin (Instance)", Used.name);
+        Assert.Same(_fromWithin, Used);
     }
 
     [Fact]
@@ -82,5 +82,11 @@ public class AtmosphereTests : EngineTest
         Assert.Contains("Updating Optical Depth Texture", log);
         Assert.Equal(0.5f, _fromSpace.GetFloat("fScaleDepth"));
         Assert.Equal(Mathf.Pow((float)System.Math.E, -1f / 0.5f), texture.GetPixels()[1023 * 1024].r, 4);
+
+        OpticalDepthCalculator calculator = _atmosphere.GetComponent<OpticalDepthCalculator>();
+        calculator.enabled = false;
+        calculator.enabled = true;
+        calculator._numSampleSpheres = 50;
+        Assert.Contains("Updating Optical Depth Texture", Console(() => Frames(1)));
     }
 }

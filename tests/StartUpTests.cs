@@ -51,11 +51,11 @@ public class StartUpTests
     [Fact]
     public void BadValuesFallBackWithWarnings()
     {
-        string log = Run("/r:widexhigh", "/a:loud", "/m:first", "/u:someone");
+        string log = Run("/r:widexhigh", "/r:1280", "/a:loud", "/m:first", "/u:someone");
 
         Assert.Contains("failed to determine horizontal resolution component", log);
         Assert.Contains("failed to determine vertical resolution component", log);
-        Assert.Contains("render target has been created with resolution 1920 x 1080", log);
+        Assert.Contains("render target has been created with resolution 1280 x 1080", log);
         Assert.Contains("failed to determine sound volume; defaulting to 50%;", log);
         Assert.Contains("failed to determine movie index; selecting randomly;", log);
         Assert.Contains("running in trial mode", log);

@@ -35,6 +35,7 @@ public class SynchronizerTests : EngineTest
     public void AnisotropyFollowsTheShaderLOD()
     {
         GameObject earth = Scene("Earth", go => go.AddComponent<AnisotropySelector>());
+        WithMaterial("Untextured", earth).renderer.sharedMaterial.mainTexture = null;
         GameObject patch = WithMaterial("Patch", earth);
 
         Shader.globalMaximumLOD = 600;

@@ -59,7 +59,7 @@ namespace AssemblyCSharp
                 }
                 else
                 {
-                    X = (p2 - p1).magnitude;
+                    X = ((Vector3)p2 - (Vector3)p1).magnitude;
                 }
 
                 float max = 2.0f * Mathf.Sqrt(_atmosphereRadius * _atmosphereRadius - _planetRadius * _planetRadius);

@@ -138,7 +138,19 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        public bool enabled { get; set; } = true;
+        private bool _enabled = true;
+
+        /// <summary>Turning an awoken script off or on calls its OnDisable or OnEnable.</summary>
+        public bool enabled
+        {
+            get { return _enabled; }
+            set
+            {
+                if (value == _enabled) return;
+                _enabled = value;
+                Player.Toggled(this);
+            }
+        }
     }
 
     public class MonoBehaviour : Behaviour

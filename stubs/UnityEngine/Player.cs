@@ -28,9 +28,11 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) { _scenes[name] = build; }
 
-        /// <summary>Replaces the scene with the one that build makes; Awake runs once the whole scene exists.</summary>
+        /// <summary>Replaces the scene with the one that build makes: the old scene's scripts get OnDestroy,
+        /// the new one's Awake once the whole scene exists.</summary>
         public static void LoadScene(Action build)
         {
+            foreach (Component c in _awoken.ToList()) Call(c, "OnDestroy");
             foreach (Object o in scene.SelectMany(g => g.components.Prepend<Object>(g.transform).Prepend(g)))
                 Object.all.Remove(o);
             scene.Clear();
@@ -133,6 +135,11 @@ namespace UnityEngine
         internal static void Wake(Component c)
         {
             if (_awoken.Add(c)) Call(c, "Awake");
+        }
+
+        internal static void Toggled(Behaviour b)
+        {
+            if (_awoken.Contains(b) && b.gameObject.active) Call(b, b.enabled ? "OnEnable" : "OnDisable");
         }
 
         internal static void LoadLevel(string name)
