@@ -78,14 +78,7 @@ public class MaterialChooser : MonoBehaviour
 
         Vector3 camPos = Camera.main.transform.position;
         float cameraHeight = (camPos - transform.position).magnitude;
-        if (Application.isEditor)
-        {
-            renderer.sharedMaterial.SetFloat("fCameraHeight2", cameraHeight * cameraHeight);
-        }
-        else
-        {
-            renderer.sharedMaterial.SetFloat("fCameraHeight2", cameraHeight * cameraHeight);
-        }
+        renderer.sharedMaterial.SetFloat("fCameraHeight2", cameraHeight * cameraHeight);
 
         float innerRadius = renderer.sharedMaterial.GetFloat("fInnerRadius");
         renderer.sharedMaterial.SetFloat("fInnerRadius2", innerRadius * innerRadius);

@@ -163,7 +163,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string dataPath { get { return Path.Combine(Directory.GetCurrentDirectory(), "Data"); } }
-        public static bool isEditor { get { return false; } }
 
         /// <summary>Replaces the scene with the one registered under name, at the end of the frame.</summary>
         public static void LoadLevel(string name) { Player.LoadLevel(name); }
