@@ -212,7 +212,7 @@ public class CameraPlayback : MonoBehaviour
 
     private void PlayCurrentAnimations()
     {
-        var name = _animations[(int)_currentlyPlayingAnimation];
+        var name = _animations[_currentlyPlayingAnimation];
 
         _cameraAnimation[name].speed = _playbackSpeed;
         _cameraAnimation.Play(name);

@@ -77,7 +77,7 @@ public class EarthSurfaceMaterialSynchronizer : MonoBehaviour
 
 
         // Every loaded 2D texture gets anisotropic level 2, not only the ones on the patches.
-        foreach ( Texture2D tex in FindObjectsOfType( typeof( Texture2D ) ) as Texture2D[] )
+        foreach ( Texture2D tex in FindObjectsOfType( typeof( Texture2D ) ) )
         {
             tex.anisoLevel = 2;
         }
