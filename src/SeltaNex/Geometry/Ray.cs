@@ -12,7 +12,7 @@ namespace SeltaNex.Geometry
 
         public Ray(Vector3 direction)
         {
-            _origin = new Vector3(0.0f, 0.0f, 0.0f);
+            _origin = Vector3.zero;
             _direction = direction;
         }
 

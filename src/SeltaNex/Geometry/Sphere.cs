@@ -13,7 +13,7 @@ namespace SeltaNex.Geometry
         public Sphere(float radius)
         {
             _radius = radius;
-            _center = new Vector3(0.0f, 0.0f, 0.0f);
+            _center = Vector3.zero;
         }
         public Sphere(Vector3 center, float radius)
         {
