@@ -59,27 +59,27 @@ public class LensFlaresEffect  : MonoBehaviour
     
 
         //calculate the sun's attenuation due to Earth and Moon's blockage
-        var s = new SunAttenuationCalculator( lightSourcePosition, camera, Vector3.zero, 6.8f, 6.374f );
-        var e = s.CalcPlanetBlockageFactor();
+        var earth = new SunAttenuationCalculator( lightSourcePosition, camera, Vector3.zero, 6.8f, 6.374f );
+        var earthBlockage = earth.CalcPlanetBlockageFactor();
 
-        var m = new SunAttenuationCalculator( lightSourcePosition, 
-                                              camera, 
-                                              new Vector3(-350.0f,0,0), 
-                                              1.837f,
-                                              1.737f );
+        var moon = new SunAttenuationCalculator( lightSourcePosition, 
+                                                 camera, 
+                                                 new Vector3(-350.0f,0,0), 
+                                                 1.837f,
+                                                 1.737f );
                                     
-    	var mo = m.CalcPlanetBlockageFactor();
+    	var moonBlockage = moon.CalcPlanetBlockageFactor();
 
 
 
     	//the condition below determines if the sun is in the guard-band
-    	float yf = Mathf.Abs( screenPos.w );
+    	float clipBound = Mathf.Abs( screenPos.w );
     	// The point must lie inside the clip volume on all three axes, i.e. on screen and in front
     	// of the camera.
-    	if ( Mathf.Abs( screenPos.x ) <= yf && 
-    		 Mathf.Abs( screenPos.y ) <= yf && 
-    		 Mathf.Abs( screenPos.z ) <= yf &&
-             (e > 0.0) && (mo > 0.0) )
+    	if ( Mathf.Abs( screenPos.x ) <= clipBound && 
+    		 Mathf.Abs( screenPos.y ) <= clipBound && 
+    		 Mathf.Abs( screenPos.z ) <= clipBound &&
+             (earthBlockage > 0.0) && (moonBlockage > 0.0) )
     	{
 
             int i = 0;
@@ -91,7 +91,7 @@ public class LensFlaresEffect  : MonoBehaviour
     			{
     				//this should be the screen attenuation factor multiplied into the main camera 
     				mat.SetFloat( "transparencyFactor", camera.transform.position.magnitude > 10.0f ?  
-                                                    	 Mathf.Min( e * mo, 1.0f ) : 1.0f );
+                                                    	 Mathf.Min( earthBlockage * moonBlockage, 1.0f ) : 1.0f );
 
     				// Materials 10 and 11 are given the sun direction and its opposite; the rest
     				// take none.

@@ -47,26 +47,26 @@ namespace AssemblyCSharp
             }
             else
             {
-                float X;
+                float pathLength;
 
                 if (p1.w < 0.0f && p2.w < 0.0f) // both intersection points are behind than the camera.
                 {
-                    X = 0.0f;
+                    pathLength = 0.0f;
                 }
                 else if (p1.w < 0.0f && p2.w > 0.0f) // one of the intersection points is behind than the camera.
                 {
-                    X = ((Vector3)p2 - cameraSunlightRay.Point(0.0f)).magnitude;
+                    pathLength = ((Vector3)p2 - cameraSunlightRay.Point(0.0f)).magnitude;
                 }
                 else
                 {
-                    X = ((Vector3)p2 - (Vector3)p1).magnitude;
+                    pathLength = ((Vector3)p2 - (Vector3)p1).magnitude;
                 }
 
                 float max = 2.0f * Mathf.Sqrt(_atmosphereRadius * _atmosphereRadius - _planetRadius * _planetRadius);
 
                 // 0 - where camera's behind inside planet's atmosphere.
                 // 1 - ray misses atmosphere completely.
-                blockageFactor = (Mathf.Min(X, max) / max);
+                blockageFactor = (Mathf.Min(pathLength, max) / max);
 
                 blockageFactor = 1 - blockageFactor;
             }
